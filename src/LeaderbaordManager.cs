@@ -68,7 +68,7 @@ public class LeaderbaordManager : MonoBehaviour
     {
         CancelInvoke("Update_Leaderboard");
 
-        for (int i=0; i<maxUsers; i++)
+        for (int i=0; i<=maxUsers; i++)
         {
             Destroy(lbUsers[i]);
         }

@@ -154,6 +154,7 @@ public class SnakesManager : MonoBehaviour
         // detector and body go with it.
         snake_controller aSnakeController = snakes[0].GetComponent<snake_controller>();
         Destroy(aSnakeController.transform.parent.gameObject);       
+        aMapManager.Destroy_aMapSnake(aSnakeController.map);
         snakes.Clear();
         snakes = new List<Transform>();
     }
