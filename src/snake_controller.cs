@@ -110,7 +110,14 @@ public class snake_controller : MonoBehaviour
         {
             if (this.isPlayer)
             {
-                this.MobileInput();
+                if (this.aPlayerManager.aPlatformManager.PLATFORM_TYPE == PlatformManager.PLATFORM_TYPES.DESKTOP)
+                {
+                    this.DesktopInput();
+                }
+                else
+                {
+                    this.MobileInput();
+                }
             }
 
             if (this.isAI)
