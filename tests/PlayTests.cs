@@ -70,19 +70,25 @@ public class PlayTests
         }
     }
 
+    // A big start, then a touch held above the head for a second: the head turns upward.
+    static void Touch_Above_The_Head(Arena arena, bool isDesktop)
+    {
+        PlayerPrefs.SetInt("as_bigstart", 1);
+        arena.Restart(isDesktop);
+        arena.Start_Game();
+        float y = arena.Player.transform.localPosition.y;
+        arena.Run("touch 640 790", "wait 1");
+        Assert.InRange(arena.Player.transform.localEulerAngles.z, 20f, 160f);
+        Assert.True(arena.Player.transform.localPosition.y > y + 2);
+    }
+
     [Fact]
     public void A_touch_steers_the_head_and_boost_speeds_up_and_burns_parts_until_released()
     {
         using Arena arena = new Arena();
-        PlayerPrefs.SetInt("as_bigstart", 1);
-        arena.Restart();
-        arena.Start_Game();
+        Touch_Above_The_Head(arena, false);
         snake_controller me = arena.Player;
-        float y = me.transform.localPosition.y;
-        arena.Run("touch 640 790", "wait 1");
         Assert.True(me.isPlayerScreenTouched);
-        Assert.InRange(me.transform.localEulerAngles.z, 20f, 160f);
-        Assert.True(me.transform.localPosition.y > y + 2);
         arena.Run("release", "boost", "wait 1");
         Assert.True(me.isBoostActive);
         Assert.InRange(me.moveSpeed, 12f, 13.5f);
@@ -100,18 +106,11 @@ public class PlayTests
     public void Desktop_steers_and_boosts_with_the_mouse_alone()
     {
         using Arena arena = new Arena(true);
-        PlayerPrefs.SetInt("as_bigstart", 1);
-        arena.Restart(true);
-        arena.Start_Game();
-        snake_controller me = arena.Player;
-        float y = me.transform.localPosition.y;
-        arena.Run("touch 640 790", "wait 1");
-        Assert.False(me.isPlayerScreenTouched);
-        Assert.InRange(me.transform.localEulerAngles.z, 20f, 160f);
-        Assert.True(me.transform.localPosition.y > y + 2);
-        Assert.True(me.isBoostActive);
+        Touch_Above_The_Head(arena, true);
+        Assert.False(arena.Player.isPlayerScreenTouched);
+        Assert.True(arena.Player.isBoostActive);
         arena.Run("release", "wait 0.1");
-        Assert.False(me.isBoostActive);
+        Assert.False(arena.Player.isBoostActive);
     }
 
     [Fact]
