@@ -59,7 +59,7 @@ namespace UnityEngine
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
@@ -144,7 +144,7 @@ namespace UnityEngine
             return (float)(degrees < 0 ? degrees + 360 : degrees);
         }
 
-        public static Quaternion Inverse(Quaternion q)
+        internal static Quaternion Inverse(Quaternion q)
         {
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
