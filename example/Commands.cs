@@ -11,12 +11,15 @@ using UnityEngine.UI;
 public class Commands
 {
     readonly ArenaScene scene;
-    readonly bool isDesktop;
 
-    public Commands(ArenaScene scene, bool isDesktop)
+    public Commands(ArenaScene scene)
     {
         this.scene = scene;
-        this.isDesktop = isDesktop;
+    }
+
+    bool isDesktop
+    {
+        get { return scene.aPlatformManager.PLATFORM_TYPE == PlatformManager.PLATFORM_TYPES.DESKTOP; }
     }
 
     /// <summary>

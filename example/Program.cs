@@ -10,8 +10,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        bool isDesktop = args.Contains("--desktop");
-        Commands commands = new Commands(new ArenaScene(isDesktop), isDesktop);
+        Commands commands = new Commands(new ArenaScene(args.Contains("--desktop")));
         string line;
         while ((line = Console.ReadLine()) != null && commands.Execute(line))
         {

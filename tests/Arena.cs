@@ -46,7 +46,7 @@ public sealed class Arena : IDisposable
             typeof(InAppManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
         scene = new ArenaScene(isDesktop);
-        commands = new Commands(scene, isDesktop);
+        commands = new Commands(scene);
     }
 
     public void Run(params string[] lines)
