@@ -48,17 +48,25 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
+        [NonSerialized] internal int id;
+        [NonSerialized] internal int bornFrame;
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        [NonSerialized] internal int id;
-        [NonSerialized] internal int bornFrame;
+    }
+
+    // A box that follows the size of the object's SpriteRenderer, as one set to follow a tiled
+    // sprite does: the sprite's pivot lies at the object's position.
+    public class BoxCollider2D : Collider2D
+    {
     }
 
     public class Sprite : Object
     {
+        // As a fraction of the sprite's size, from its lower-left corner.
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
     }
 
     public class Material : Object

@@ -30,11 +30,11 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<CircleCollider2D> colliders = new List<CircleCollider2D>();
+        static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly List<Timer> timers = new List<Timer>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static Dictionary<long, (CircleCollider2D, CircleCollider2D)> contacts = new Dictionary<long, (CircleCollider2D, CircleCollider2D)>();
+        static Dictionary<long, (Collider2D, Collider2D)> contacts = new Dictionary<long, (Collider2D, Collider2D)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static int nextColliderId;
 
@@ -125,7 +125,7 @@ namespace UnityEngine
             {
                 behaviours.Add(behaviour);
             }
-            if (component is CircleCollider2D collider)
+            if (component is Collider2D collider)
             {
                 collider.id = nextColliderId++;
                 collider.bornFrame = frameCount;
@@ -249,33 +249,92 @@ namespace UnityEngine
             }
         }
 
-        // Overlapping enabled circles on active scene objects, found by a sweep along x.
+        // A live collider in the plane: a circle at its centre, or a box as a corner and two edges.
+        sealed class Shape
+        {
+            public Collider2D collider;
+            public Vector3 point;
+            public float radius;
+            public bool isBox;
+            public Vector3 edgeX;
+            public Vector3 edgeY;
+            public float left;
+            public float right;
+        }
+
+        static Shape Shape_Of(Collider2D collider)
+        {
+            Shape shape = new Shape { collider = collider, point = collider.transform.position };
+            if (collider is CircleCollider2D circle)
+            {
+                Vector3 scale = collider.transform.lossyScale;
+                shape.radius = circle.radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
+                shape.left = shape.point.x - shape.radius;
+                shape.right = shape.point.x + shape.radius;
+                return shape;
+            }
+            SpriteRenderer renderer = collider.GetComponent<SpriteRenderer>();
+            Vector2 pivot = renderer.sprite.pivot;
+            Vector3 corner = new Vector3(-pivot.x * renderer.size.x, -pivot.y * renderer.size.y, 0);
+            shape.isBox = true;
+            shape.point = collider.transform.TransformPoint(corner);
+            shape.edgeX = collider.transform.TransformPoint(corner + new Vector3(renderer.size.x, 0, 0)) - shape.point;
+            shape.edgeY = collider.transform.TransformPoint(corner + new Vector3(0, renderer.size.y, 0)) - shape.point;
+            shape.left = shape.point.x + Math.Min(shape.edgeX.x, 0) + Math.Min(shape.edgeY.x, 0);
+            shape.right = shape.point.x + Math.Max(shape.edgeX.x, 0) + Math.Max(shape.edgeY.x, 0);
+            return shape;
+        }
+
+        static float Along(Vector3 d, Vector3 edge)
+        {
+            return Mathf.Clamp((d.x * edge.x + d.y * edge.y) / (edge.x * edge.x + edge.y * edge.y), 0, 1);
+        }
+
+        // Circles meet circles and boxes; boxes don't meet boxes.
+        static bool Overlap(Shape a, Shape b)
+        {
+            if (a.isBox && b.isBox)
+            {
+                return false;
+            }
+            Shape circle = a.isBox ? b : a;
+            Shape other = a.isBox ? a : b;
+            Vector3 nearest = other.isBox ? Nearest_Point(other, circle.point) : other.point;
+            // A box's radius is 0.
+            float reach = a.radius + b.radius;
+            float dx = circle.point.x - nearest.x;
+            float dy = circle.point.y - nearest.y;
+            return dx * dx + dy * dy < reach * reach;
+        }
+
+        static Vector3 Nearest_Point(Shape box, Vector3 point)
+        {
+            Vector3 d = point - box.point;
+            return box.point + Along(d, box.edgeX) * box.edgeX + Along(d, box.edgeY) * box.edgeY;
+        }
+
+        // Overlapping enabled colliders on active scene objects, found by a sweep along x.
         static void RunTriggers()
         {
-            List<(CircleCollider2D collider, Vector3 centre, float radius)> live = new List<(CircleCollider2D, Vector3, float)>();
-            foreach (CircleCollider2D collider in colliders)
+            List<Shape> live = new List<Shape>();
+            foreach (Collider2D collider in colliders)
             {
                 if (collider.enabled && collider.bornFrame < frameCount && IsLive(collider))
                 {
-                    Vector3 scale = collider.transform.lossyScale;
-                    float radius = collider.radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
-                    live.Add((collider, collider.transform.position, radius));
+                    live.Add(Shape_Of(collider));
                 }
             }
-            live.Sort((a, b) => (a.centre.x - a.radius).CompareTo(b.centre.x - b.radius));
+            live.Sort((a, b) => a.left.CompareTo(b.left));
 
-            Dictionary<long, (CircleCollider2D, CircleCollider2D)> current = new Dictionary<long, (CircleCollider2D, CircleCollider2D)>();
-            List<(CircleCollider2D, CircleCollider2D)> entered = new List<(CircleCollider2D, CircleCollider2D)>();
+            Dictionary<long, (Collider2D, Collider2D)> current = new Dictionary<long, (Collider2D, Collider2D)>();
+            List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Count; i++)
             {
-                var a = live[i];
-                for (int j = i + 1; j < live.Count && live[j].centre.x - live[j].radius <= a.centre.x + a.radius; j++)
+                Shape a = live[i];
+                for (int j = i + 1; j < live.Count && live[j].left <= a.right; j++)
                 {
-                    var b = live[j];
-                    float dx = a.centre.x - b.centre.x;
-                    float dy = a.centre.y - b.centre.y;
-                    float reach = a.radius + b.radius;
-                    if (dx * dx + dy * dy < reach * reach)
+                    Shape b = live[j];
+                    if (Overlap(a, b))
                     {
                         long key = Math.Min(a.collider.id, b.collider.id) * (long)int.MaxValue + Math.Max(a.collider.id, b.collider.id);
                         current[key] = (a.collider, b.collider);
@@ -287,7 +346,7 @@ namespace UnityEngine
                 }
             }
 
-            Dictionary<long, (CircleCollider2D, CircleCollider2D)> previous = contacts;
+            Dictionary<long, (Collider2D, Collider2D)> previous = contacts;
             contacts = current;
             foreach (var pair in previous)
             {

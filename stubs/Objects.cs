@@ -271,7 +271,7 @@ namespace UnityEngine
             get { return parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale); }
         }
 
-        Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             Vector3 local = localRotation * Vector3.Scale(localScale, point) + localPosition;
             return parent == null ? local : parent.TransformPoint(local);
