@@ -230,7 +230,10 @@ public class ArenaScene
         aSnakesManager.aSnakeActivator = Prefab("activator", "Untagged", typeof(CircleCollider2D), typeof(snake_activator));
         aSnacksManager.aSnack = Snack_Prefab("snack");
         aSnacksManager.aRemain = Snack_Prefab("remain");
-        aEnvironmentManager.boundaryPrefab = Prefab("boundary", "Untagged", typeof(SpriteRenderer));
+        // A wall kills as another snake's body does; its box follows the sprite's size, and the
+        // sprite's pivot at the top-left corner lays its thickness inside the arena.
+        aEnvironmentManager.boundaryPrefab = Prefab("boundary", "snake_body", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(snake_body));
+        aEnvironmentManager.boundaryPrefab.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "boundary", pivot = new Vector2(0, 1) };
         aMapManager.mapSnake = Prefab("map_snake", "Untagged", typeof(RectTransform), typeof(Image));
         GameObject row = Prefab("lb_user", "Untagged", typeof(RectTransform));
         foreach (string column in new[] { "rank", "name", "mass" })

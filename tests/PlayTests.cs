@@ -180,6 +180,27 @@ public class PlayTests
     }
 
     [Fact]
+    public void A_head_at_a_wall_dies_there_and_the_game_returns_to_the_menu()
+    {
+        using Arena arena = new Arena();
+        ArenaScene scene = arena.scene;
+        arena.Start_Game();
+        arena.Freeze();
+        snake_controller me = arena.Player;
+        // Heading right, 3 short of the right wall, which lies from x 47.5 to 50.
+        Arena.Move_Snake(me, new Vector3(44.5f, 0, 0) - me.transform.localPosition);
+        me.transform.localEulerAngles = Vector3.zero;
+        me.moveAngle = 0;
+        me.moveSpeed = 5;
+        arena.Run("wait 1");
+        Assert.True(me.isDead);
+        Assert.InRange(me.transform.localPosition.x, 46.5f, 47.5f);
+        Assert.Equal(10, Remains_Of(scene, me));
+        arena.Run("wait 4");
+        Assert.Equal(GameManager.GAME_STATES.MENU, scene.aGameManager.gameState);
+    }
+
+    [Fact]
     public void Computer_snakes_hunt_snacks_and_change_mode_near_other_bodies()
     {
         using Arena arena = new Arena();
