@@ -272,9 +272,9 @@ public class SnakesManager : MonoBehaviour
 
         //NO_OF_COLLIDERS+(SNAKE_SIZE*PARAM)
         aSnakeController.colliderGap = COLLIDER_BASE_GAP + (int)(COLLIDER_DELTA_GAP * _childs);
-        // The value is at least 1 because COLLIDER_BASE_GAP is 1 and the delta part is not
-        // negative, so the modulo below does not divide by zero. For 40 parts it is 1 + 10 = 11.
-        aSnakeController.colliderGap = Mathf.Clamp(aSnakeController.colliderGap, 0, 15);
+        // The clamp keeps the value at least 1, so the modulo below does not divide by zero. For 40
+        // parts it is 1 + 10 = 11.
+        aSnakeController.colliderGap = Mathf.Clamp(aSnakeController.colliderGap, 1, 15);
 
         if (_isPlayer)
         {

@@ -505,7 +505,7 @@ public class snake_controller : MonoBehaviour
         // Activate the collider of every n-th child
         this.colliderGap = this.aSnakesManager.COLLIDER_BASE_GAP + (int)(this.aSnakesManager.COLLIDER_DELTA_GAP * this.childs.Count);
         // The gap must end up at least 1, since the modulo below divides by it.
-        this.colliderGap = Mathf.Clamp(this.colliderGap, 0, 15);
+        this.colliderGap = Mathf.Clamp(this.colliderGap, 1, 15);
 
         for (int i = 0; i < this.childs.Count; i++)
         {

@@ -141,6 +141,15 @@ public class PlayTests
         parts = arena.Player.childs.Count;
         arena.Feed(arena.Player);
         Assert.Equal(parts + 2, arena.Player.childs.Count);
+
+        // Gap settings that come to zero leave a gap of 1: every body collides.
+        arena.Restart();
+        arena.scene.aSnakesManager.COLLIDER_BASE_GAP = 0;
+        arena.scene.aSnakesManager.COLLIDER_DELTA_GAP = 0;
+        arena.Start_Game();
+        arena.Freeze();
+        arena.Feed(arena.Player);
+        Assert.All(arena.Player.childs, body => Assert.True(body.GetComponent<CircleCollider2D>().enabled));
     }
 
     [Fact]
