@@ -102,9 +102,8 @@ public class SnacksManager : MonoBehaviour
     // If lays destroyed by player or some other snaek; it will regenerate at some other location within arena
     public void Reborn_aNewLays()
     {
-        // These locals hide the inspector fields, so respawned snacks always use a gap of 5.
-        float spawnInnerGap = 5f;
-        float spawnOuterGap = 5f;
+        float spawnInnerGap = this.spawnInnerGap;
+        float spawnOuterGap = this.spawnOuterGap;
         float angle = Random.Range(0, 360f);
         float distance = Random.Range(spawnInnerGap, aEnvironmentManager.ARENA_WIDTH * 0.5f - spawnOuterGap);
         int skin = Random.Range(0, SNACK_SKINS.Length);

@@ -118,6 +118,7 @@ public class snack : MonoBehaviour
 
         aSeq = 1;
         isActive = true;
+        canBePicked = false;
         isPicked = false;
         isDupleted = false;
     }
