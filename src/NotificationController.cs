@@ -53,7 +53,7 @@ public class NotificationController : MonoBehaviour
     {
         int hoursBASE = 7 * 24;              //For One Week
 
-        float hoursGAP = hoursBASE / countPerWeek;
+        float hoursGAP = (float)hoursBASE / countPerWeek;
 
         if (aPlatformManager.TARGET_PLATFORM == PlatformManager.PLATFORMS.PLAY_STORE)
         {
@@ -64,7 +64,7 @@ public class NotificationController : MonoBehaviour
     void Analyze_WeeklyNotification()
     {
         int hoursBASE = 7 * 24;                     //For One Week
-        float hoursGAP = hoursBASE / countPerWeek;
+        float hoursGAP = (float)hoursBASE / countPerWeek;
 
         if (deltaTimeInHours >= hoursBASE)
         {
@@ -99,7 +99,7 @@ public class NotificationController : MonoBehaviour
             int t = _expiredDays;
             if (t >= messages.Length)
             {
-                t = t-messages.Length;
+                t = t % messages.Length;
             }
 
             for (int i=0; i<_expiredDays; i++)
