@@ -274,7 +274,7 @@ public class snake_controller : MonoBehaviour
 
     public void Add_Child()
     {
-        // At MAX_CHILDS computer snakes stop growing, while the player's counter still rises.
+        // At MAX_CHILDS snakes stop growing, while the player's counter still rises.
         if (this.strength >= this.aSnakesManager.MAX_CHILDS)
         {
             if (this.isPlayer)
@@ -283,10 +283,7 @@ public class snake_controller : MonoBehaviour
                 this.aPlayerManager.Update_Player_Mass(this.strength);
             }
 
-            if (!this.isPlayer)
-            {
-                return;
-            }
+            return;
         }
         // Instantiate new child
         Vector3 lastChildPos = this.childs[this.childs.Count - 1].localPosition;        
