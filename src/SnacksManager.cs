@@ -102,8 +102,6 @@ public class SnacksManager : MonoBehaviour
     // If lays destroyed by player or some other snaek; it will regenerate at some other location within arena
     public void Reborn_aNewLays()
     {
-        float spawnInnerGap = this.spawnInnerGap;
-        float spawnOuterGap = this.spawnOuterGap;
         float angle = Random.Range(0, 360f);
         float distance = Random.Range(spawnInnerGap, aEnvironmentManager.ARENA_WIDTH * 0.5f - spawnOuterGap);
         int skin = Random.Range(0, SNACK_SKINS.Length);
