@@ -36,13 +36,13 @@ public class CamManager : MonoBehaviour
 		Debug.Log(Screen.height);
 
 		// Scale factors relative to a 1280x800 layout. For example, a 1920-wide screen gives 1.5.
-		WIDTH_SCALE_RATIO  = ((float)Screen.width  * 1f)/1280f;
-		HEIGHT_SCALE_RATIO = ((float)Screen.height * 1f)/800f;
+		WIDTH_SCALE_RATIO  = Screen.width/1280f;
+		HEIGHT_SCALE_RATIO = Screen.height/800f;
 
-		ASPECT_RATIO = ((float)Screen.width  * 1f)/((float)Screen.height);
+		ASPECT_RATIO = (float)Screen.width/Screen.height;
 
 		// MAX_CHILDS must exceed MIN_CHILDS, or this divides by zero.
-		childRatio = 1f/((float)aSnakesManager.MAX_CHILDS - (float)aSnakesManager.MIN_CHILDS);
+		childRatio = 1f/(aSnakesManager.MAX_CHILDS - aSnakesManager.MIN_CHILDS);
     }
 
 	void Update () {

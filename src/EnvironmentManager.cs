@@ -56,7 +56,7 @@ public class EnvironmentManager : MonoBehaviour {
 					// between top and bottom. Example: height 100 gives length 95.
 					tempBoundary.transform.localPosition =  new Vector3(-ARENA_WIDTH * 0.5f, -ARENA_HEIGHT * 0.5f + boundarySize, 0);
 					tempBoundary.transform.localEulerAngles = new Vector3(0, 0, 90);
-					tempSR.size = new Vector2((float)ARENA_HEIGHT - boundarySize * 2f, boundarySize);
+					tempSR.size = new Vector2(ARENA_HEIGHT - boundarySize * 2f, boundarySize);
 					tempSR.sortingOrder = 1;
 					break;
 
@@ -66,7 +66,7 @@ public class EnvironmentManager : MonoBehaviour {
 					// corner.
 					tempBoundary.transform.localPosition = new Vector3(ARENA_WIDTH * 0.5f, ARENA_HEIGHT * 0.5f - boundarySize, 0);
 					tempBoundary.transform.localEulerAngles = new Vector3(0, 0, 270);
-					tempSR.size = new Vector2((float)ARENA_HEIGHT - boundarySize * 2f, boundarySize);
+					tempSR.size = new Vector2(ARENA_HEIGHT - boundarySize * 2f, boundarySize);
 					tempSR.sortingOrder = 1;
 					break;
 			}

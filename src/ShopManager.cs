@@ -31,7 +31,7 @@ public class ShopManager : MonoBehaviour
             GameObject _buyButton = shopItems[i].transform.Find("buy_button").gameObject;
 
             Text _buyButtonText = _buyButton.transform.GetChild(0).GetComponent<Text>();
-            float setPrice = (float)shopItemPrices[i] - 0.01f;
+            float setPrice = shopItemPrices[i] - 0.01f;
             _buyButtonText.text = "BUY "+ setPrice + "$"; 
 
             GameObject _buyButtonEnabled = shopItems[i].transform.Find("purchased").gameObject;
@@ -87,7 +87,7 @@ public class ShopManager : MonoBehaviour
 
         Image _popUpImage = inAppPopUp.transform.GetChild(0).GetComponent<Image>();
 
-        float setPrice = (float)shopItemPrices[itemNo] - 0.01f;
+        float setPrice = shopItemPrices[itemNo] - 0.01f;
     
         switch(itemNo)
         {

@@ -78,7 +78,7 @@ public class SnacksManager : MonoBehaviour
 
     public void Spawn_aLays(Vector3 _spawnPos, int _skin)
     {
-        GameObject aObj = Instantiate(aSnack, snackParent) as GameObject;
+        GameObject aObj = Instantiate(aSnack, snackParent);
         aObj.name = "snack_" + snackNo;
         aObj.transform.localPosition = _spawnPos;
 
@@ -113,7 +113,7 @@ public class SnacksManager : MonoBehaviour
     // Dead snakes body parts can be collected for values
     public void Spawn_aDeadRemain(float _value, Vector3 _pos, float _scale, string _name)
     {
-        GameObject aObj = Instantiate(aRemain, remainParent) as GameObject;
+        GameObject aObj = Instantiate(aRemain, remainParent);
         aObj.name = _name;
         aObj.transform.localPosition = _pos;
 

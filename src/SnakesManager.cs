@@ -201,7 +201,7 @@ public class SnakesManager : MonoBehaviour
             float angle = Random.Range(0, 360f);
             float distance = Random.Range(spawnInnerGap, aEnvironmentManager.ARENA_WIDTH * 0.5f - spawnOuterGap);
             // Respawned snakes are short, from MIN_CHILDS up to but not including twice that.
-            int childs = Random.Range(MIN_CHILDS, (int)(MIN_CHILDS * 2f));
+            int childs = Random.Range(MIN_CHILDS, MIN_CHILDS * 2);
             Vector3 spawnPos = new Vector3(distance * Mathf.Cos(angle * Mathf.Deg2Rad), distance * Mathf.Sin(angle * Mathf.Deg2Rad), 0);
             Spawn_aSnake(false, Random.Range(0, MAX_SKINS), snakeNo, spawnPos, childs, aFilesManager.Get_aRandomName() + " " + aFilesManager.Get_aRandomName(), isFixedLength, false);
             snakeNo++;
@@ -222,12 +222,12 @@ public class SnakesManager : MonoBehaviour
         // kept at MAX_SCALE.
         scale = Mathf.Clamp(scale, MIN_SCALE, MAX_SCALE);
 
-        GameObject aObj = Instantiate(aSnake, snakesParent) as GameObject;
+        GameObject aObj = Instantiate(aSnake, snakesParent);
         aObj.name = "snake_" + _no;
         aObj.transform.localPosition = Vector3.zero;
 
         //Spawn head
-        GameObject aHeadObj = Instantiate(aSnakeHead, aObj.transform) as GameObject;
+        GameObject aHeadObj = Instantiate(aSnakeHead, aObj.transform);
         aHeadObj.transform.localPosition = _spawnPos;
         aHeadObj.transform.localScale = new Vector3(scale, scale, 0);
         aHeadObj.name = "head";
@@ -235,14 +235,14 @@ public class SnakesManager : MonoBehaviour
         snakes.Add(aHeadObj.transform);
 
         //Spawn name
-        GameObject aNameObj = Instantiate(aSnakeName, aObj.transform) as GameObject;
+        GameObject aNameObj = Instantiate(aSnakeName, aObj.transform);
         TextMesh txtName = aNameObj.transform.GetComponent<TextMesh>();
         txtName.text = _name;
         MeshRenderer mr = txtName.GetComponent<MeshRenderer>();
         mr.sortingOrder = 2;
 
         //Spawn detector
-        GameObject aSnakeDetectorObj = Instantiate(aSnakeDetector, aObj.transform) as GameObject;
+        GameObject aSnakeDetectorObj = Instantiate(aSnakeDetector, aObj.transform);
         snake_detector aSnakeDetectorScript = aSnakeDetectorObj.GetComponent<snake_detector>();
         CircleCollider2D aSCollidder = aSnakeDetectorObj.GetComponent<CircleCollider2D>();
 
@@ -307,7 +307,7 @@ public class SnakesManager : MonoBehaviour
             // about 70% of the head.
             float bodyScale = scale - ((scale / _childs) * j * BODY_GRADUAL_SCALE);
 
-            GameObject aBodyObj = Instantiate(aSnakeBody, aObj.transform) as GameObject;
+            GameObject aBodyObj = Instantiate(aSnakeBody, aObj.transform);
             snake_body aSnakeBodyScript = aBodyObj.GetComponent<snake_body>();
             aSnakeBodyScript.snakeNo = _no;
             aSnakeBodyScript.blockNo = j;
