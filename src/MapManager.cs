@@ -24,9 +24,9 @@ public class MapManager : MonoBehaviour
 
     void Start()
     {
-        RectTransform mapRectTransfrom = map.GetComponent<RectTransform>();
-        MAP_WIDTH = mapRectTransfrom.rect.width;
-        MAP_HEIGHT = mapRectTransfrom.rect.height;
+        RectTransform mapRectTransform = map.GetComponent<RectTransform>();
+        MAP_WIDTH = mapRectTransform.rect.width;
+        MAP_HEIGHT = mapRectTransform.rect.height;
     }
 
     // Update is called once per frame
@@ -52,20 +52,20 @@ public class MapManager : MonoBehaviour
         mapSnakes.Add(newMapSnake.transform);
         newMapSnake.transform.localEulerAngles = new Vector3(0, 0, 90);
 
-        Image headImages = newMapSnake.GetComponent<Image>();
+        Image headImage = newMapSnake.GetComponent<Image>();
 
         if (isPlayer)
         {
-            headImages.sprite = aSnakesManager.HEAD_BOOST_SKINS[_skin];
-            headImages.color = new Color(1,1,1,0.85f);
+            headImage.sprite = aSnakesManager.HEAD_BOOST_SKINS[_skin];
+            headImage.color = new Color(1,1,1,0.85f);
             newMapSnake.transform.localScale = new Vector3(0.75f * aSnakesManager.aCamManager.WIDTH_SCALE_RATIO, 0.75f* aSnakesManager.aCamManager.WIDTH_SCALE_RATIO, 0);
             newMapSnake.transform.SetAsLastSibling();
         }
         else
         {
-            headImages.sprite = aSnakesManager.HEAD_NORMAL_SKINS[_skin];
+            headImage.sprite = aSnakesManager.HEAD_NORMAL_SKINS[_skin];
             newMapSnake.transform.localScale = new Vector3(0.3f* aSnakesManager.aCamManager.WIDTH_SCALE_RATIO, 0.3f * aSnakesManager.aCamManager.WIDTH_SCALE_RATIO, 0);
-            headImages.color = new Color(1, 1, 1, 0.6f);
+            headImage.color = new Color(1, 1, 1, 0.6f);
             newMapSnake.transform.SetAsFirstSibling();
         }
 

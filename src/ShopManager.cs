@@ -34,7 +34,7 @@ public class ShopManager : MonoBehaviour
             float setPrice = shopItemPrices[i] - 0.01f;
             _buyButtonText.text = "BUY "+ setPrice + "$"; 
 
-            GameObject _buyButtonEnabled = shopItems[i].transform.Find("purchased").gameObject;
+            GameObject _purchased = shopItems[i].transform.Find("purchased").gameObject;
 
             bool _status = false;
 
@@ -66,13 +66,13 @@ public class ShopManager : MonoBehaviour
             {
                 inAppMenuButtons[i].interactable = false;
                 _buyButton.SetActive(false);
-                _buyButtonEnabled.SetActive(true);
+                _purchased.SetActive(true);
             }
             else
             {
                 inAppMenuButtons[i].interactable = true;
                 _buyButton.SetActive(true);
-                _buyButtonEnabled.SetActive(false);
+                _purchased.SetActive(false);
             }
         }
     }

@@ -244,7 +244,6 @@ public class SnakesManager : MonoBehaviour
         //Spawn detector
         GameObject aSnakeDetectorObj = Instantiate(aSnakeDetector, aObj.transform);
         snake_detector aSnakeDetectorScript = aSnakeDetectorObj.GetComponent<snake_detector>();
-        CircleCollider2D aSCollidder = aSnakeDetectorObj.GetComponent<CircleCollider2D>();
 
         SpriteRenderer aHSR = aHeadObj.GetComponent<SpriteRenderer>();
         aHSR.sprite = HEAD_NORMAL_SKINS[_skin];
@@ -312,12 +311,12 @@ public class SnakesManager : MonoBehaviour
             aSnakeBodyScript.snakeNo = _no;
             aSnakeBodyScript.blockNo = j;
 
-            CircleCollider2D aBCollidder = aBodyObj.GetComponent<CircleCollider2D>();
+            CircleCollider2D aBCollider = aBodyObj.GetComponent<CircleCollider2D>();
             // Only every colliderGap-th part gets an enabled collider, which keeps long snakes
             // cheaper to test.
             if (j % aSnakeController.colliderGap == 0)
             {
-                aBCollidder.enabled = true;
+                aBCollider.enabled = true;
             }
 
             aSnakeController.childs.Add(aBodyObj.transform);
@@ -343,14 +342,14 @@ public class SnakesManager : MonoBehaviour
     }
 
 
-    public void Kill_aSnake(Transform snakeTranform)
+    public void Kill_aSnake(Transform snakeTransform)
     {
-        snake_controller aSnakeController = snakeTranform.GetComponent<snake_controller>();
+        snake_controller aSnakeController = snakeTransform.GetComponent<snake_controller>();
         // The isDead guard means repeated hits in the same frame drop remains only once.
         if (!aSnakeController.isDead)
         {
             aSnakeController.isDead = true;
-            snakes.Remove(snakeTranform);
+            snakes.Remove(snakeTransform);
             aMapManager.Destroy_aMapSnake(aSnakeController.map);
 
             //each body part leaves a collectable remain

@@ -531,7 +531,7 @@ public class snake_controller : MonoBehaviour
     /// 2.5 adds two bodies and keeps 0.5. The player's 2x growth adds the value twice. Fixed-length
     /// snakes bank nothing but still flush any whole units already held.
     /// </summary>
-    void Add_Stength(float value)
+    void Add_Strength(float value)
     {
         // Fixed lengthed snakes always stay at the assigned max length
         if (!this.isFixedLengthSnake)
@@ -566,7 +566,7 @@ public class snake_controller : MonoBehaviour
             if (!aSnack.isPicked && aSnack.canBePicked)
             {
                 aSnack.Pick_This_Snack();
-                this.Add_Stength(aSnack.value);
+                this.Add_Strength(aSnack.value);
             }
         }
 
