@@ -134,7 +134,7 @@ public class LeaderbaordManager : MonoBehaviour
 
             if (i < maxUsers)
             {
-                _lbStatsID.text   = (1+i).ToString()+string.Empty;
+                _lbStatsID.text   = (1+i).ToString();
                 _lbStatsName.text = lbData_Names[i];
                 _lbStatsMass.text = lbData_Mass[i].ToString()+"g";
             }

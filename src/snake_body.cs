@@ -8,10 +8,6 @@ public class snake_body : MonoBehaviour
     public bool isDead = false;
     SpriteRenderer snakeBodySR;
 
-    float T;
-
-    float dis;
-    Vector3 newpos;
     // Start is called before the first frame update
     void Start()
     {
