@@ -137,7 +137,7 @@ public class AnimationManager : MonoBehaviour {
 	/// Id 0 shows child 0 and later starts a game. Id 1 hides it and later returns to the menu.
 	/// Other ids change neither the child nor the state.
 	/// </summary>
-	public void FLash_Screen(int id, float fadeInTime, float fadeOutTime, float waitTime) {
+	public void Flash_Screen(int id, float fadeInTime, float fadeOutTime, float waitTime) {
 		flashID = id;
 
 		aGameManager.SCR_FLASH.SetActive(true);
@@ -173,7 +173,7 @@ public class AnimationManager : MonoBehaviour {
 
 		yield return new WaitForSeconds(waitTime);	
 
-		// This reads the field rather than a captured value, so a second FLash_Screen call before
+		// This reads the field rather than a captured value, so a second Flash_Screen call before
 		// this point changes which branch runs.
 		switch(flashID) {
 			case 0:

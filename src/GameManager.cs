@@ -62,7 +62,7 @@ public class GameManager : MonoBehaviour {
 		if(!aPlayerManager.noAds) {
 		}
 		// Flash id 1 cleans up and shows the menu once the screen is fully covered.
-		aAnimationManager.FLash_Screen(1, 2f, 0.75f, 0f);
+		aAnimationManager.Flash_Screen(1, 2f, 0.75f, 0f);
 	}
 
 	public void Check_Internet_Connection() {

@@ -68,7 +68,7 @@ public class UIManager : MonoBehaviour
                     case 0:
                         Debug.Log(header + "Play button Clicked");
                         // The last argument is a random value from 1.0 to 1.9 in steps of 0.1.
-                        aAnimationManager.FLash_Screen(0, 0.5f, 0.5f, 1 + Random.Range(0, 10) * 0.1f);
+                        aAnimationManager.Flash_Screen(0, 0.5f, 0.5f, 1 + Random.Range(0, 10) * 0.1f);
                         break;
                     case 1:
                         Debug.Log(header + "Shop button Clicked");
